@@ -66,9 +66,8 @@ namespace AppReg
         /// </summary>
         private bool preWork()
         {
-            // Validation sees the untrimmed text. Whitespace-only input passes the empty check,
-            // but CheckHostName returns Unknown for it.
-            var validation = this.ValidateAddress(DeviceAddr.Text);
+            // Validation sees the trimmed text that is stored below, so whitespace alone is empty.
+            var validation = this.ValidateAddress(DeviceAddr.Text.Trim());
             if (!validation.IsValid)
             {
                 MessageBox.Show(validation.ErrorContent.ToString(), "Błąd", MessageBoxButton.OK);
