@@ -25,7 +25,7 @@ namespace AppReg.utils
                 byte[] bytes = Convert.FromBase64String(code);
                 if (bytes.Length < 32 || Encoding.ASCII.GetString(bytes, 0, Magic.Length) != Magic)
                 {
-                    log.Error("The installation code has no salt header");
+                    log.Error("The installation code is too short or has no salt header");
                     return null;
                 }
 
