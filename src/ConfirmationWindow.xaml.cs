@@ -189,6 +189,8 @@ namespace AppReg
             catch (Exception ex)
             {
                 this.log.Error(ex);
+                // Rethrown, so RunWorkerCompleted gets it as e.Error instead of a null e.Result.
+                throw;
             }
             finally
             {

@@ -25,8 +25,8 @@ namespace AppReg
         /// </summary>
         private void NextBtn_Click(object sender, RoutedEventArgs e)
         {
-            // An empty code, one that decrypts to nothing and JSON that yields null all end at the
-            // same error below.
+            // An empty code, one that decrypts to nothing, text that is not install data JSON and
+            // JSON that yields null all end at the same error below.
             if (!string.IsNullOrEmpty(InstallCode.Text))
             {
                 var data = DSCryptography.Decrypt(InstallCode.Text);
@@ -34,7 +34,15 @@ namespace AppReg
                 if (!string.IsNullOrEmpty(data))
                 {
                     // A JSON literal null deserializes to null, hence the check.
-                    var installData = JsonConvert.DeserializeObject<InstallData>(data);
+                    InstallData installData = null;
+                    try
+                    {
+                        installData = JsonConvert.DeserializeObject<InstallData>(data);
+                    }
+                    catch (JsonException)
+                    {
+                        // Text that is not install data JSON ends at the same error below.
+                    }
 
                     if (installData != null)
                     {
