@@ -91,11 +91,10 @@ namespace AppReg
             // A fresh source is made for each run. The worker reads CTSource on its own thread, so
             // it must exist before RunWorkerAsync.
             CTSource = new CancellationTokenSource();
-            CancellationToken token = CTSource.Token;
 
             // Register stopping the BackgroundWorker when our token is canceled.
             // This allows the task to be cleaned up properly!
-            token.Register(() => InstallWorker.CancelAsync());
+            CTSource.Token.Register(() => InstallWorker.CancelAsync());
             return true;
         }
 
