@@ -30,7 +30,7 @@ namespace AppReg.utils
                 }
 
                 byte[] salt = new byte[8];
-                Array.Copy(bytes, 8, salt, 0, salt.Length);
+                Array.Copy(bytes, Magic.Length, salt, 0, salt.Length);
 
                 using (var keys = new Rfc2898DeriveBytes(Passphrase, salt, 10000, HashAlgorithmName.SHA256))
                 using (var aes = Aes.Create())
